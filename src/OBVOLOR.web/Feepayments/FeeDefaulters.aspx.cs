@@ -153,6 +153,7 @@ public partial class Feepayments_FeeDefaulters : System.Web.UI.Page
                 try
                 {
                    SmsSubmitPdu objSubmitPdu = new SmsSubmitPdu(_Message, arrMobileNos[RowId]);
+                   ComMain.SendMessage(objSubmitPdu);
                 }
                 catch
                 {
