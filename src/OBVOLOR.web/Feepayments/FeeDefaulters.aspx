@@ -20,6 +20,7 @@ function selectedText(id) {
 }
 
 function showDefaulters() {
+    RefreshDetails();
     showLoader(true);
     Feepayments_FeeDefaulters.ShowFeeDefaultersList($('#ddlCourse').val() || 0, $('#ddlBranch').val() || 0, $('#ddlSemester').val() || 0,
         $('#ddlSection').val() || 0, $('#ddlSeatType').val(), $('#ddlFeeTypes').val() || 0, selectedText('ddlCourse'), selectedText('ddlBranch'),
@@ -27,6 +28,7 @@ function showDefaulters() {
 }
 
 function showAllDefaulters() {
+    RefreshDetails();
     showLoader(true);
     Feepayments_FeeDefaulters.ShowAllDefaultersList(function (res) { showAjaxResult('#divReport', res); });
 }
