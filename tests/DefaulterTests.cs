@@ -51,7 +51,7 @@ public class DefaulterTests
     public async Task SmsToTheParentsThroughTheModem()
     {
         string outbox = Path.Combine(Site.Root, "App_Data", "modem-outbox.txt");
-        File.Delete(outbox);
+        if (File.Exists(outbox)) File.Delete(outbox);
         await site.Open("Feepayments/FeeDefaulters.aspx");
         var (value, _) = await site.Call(Page, "SendSMS", "StudentNames", "Asha Rao,Ravi Kumar,", "MobileNos", "9876543210,98765x,", "FeeName", "Tuition Fee");
         Assert.EndsWith("<tr><td>Ravi Kumar</td><td>98765x</td></tr></table>", value);
