@@ -15,7 +15,7 @@ using System.Web.UI;
 
 namespace Ajax
 {
-    public enum HttpSessionStateRequirement { None, Read, ReadWrite }
+    public enum HttpSessionStateRequirement { ReadWrite }
 
     // Every call runs with read/write session state (AjaxHandler), whatever the method asks for.
     [AttributeUsage(AttributeTargets.Method)]
