@@ -9,9 +9,10 @@ namespace NsCAPDAL
     public class CAPAdminDAL
     {
         const string CourseYearsSql = "SELECT CourseId, YearId FROM CourseYears ORDER BY CourseId, YearId;";
-        const string CourseListsSql = "SELECT CourseId, CourseName FROM Courses ORDER BY CourseId;"
-            + "SELECT CourseId, BranchId, BranchName FROM Branches ORDER BY BranchId;"
-            + "SELECT CourseId, SemesterId, SemesterName FROM Semesters ORDER BY SemesterId;";
+        const string CoursesSql = "SELECT CourseId, CourseName FROM Courses ORDER BY CourseId;";
+        const string BranchesSql = "SELECT CourseId, BranchId, BranchName FROM Branches ORDER BY BranchId;";
+        const string SemestersSql = "SELECT CourseId, SemesterId, SemesterName FROM Semesters ORDER BY SemesterId;";
+        const string CourseListsSql = CoursesSql + BranchesSql + SemestersSql;
         // 0 (for the seat type '0') in a filter means any.
         const string DuesSql = " FROM StudentFees f JOIN Students s ON s.StudentId = f.StudentId JOIN FeeTypes t ON t.FeeTypeId = f.FeeTypeId"
             + " WHERE f.Amount > f.PaidAmount AND (@course = 0 OR s.CourseId = @course) AND (@branch = 0 OR s.BranchId = @branch)"
@@ -35,9 +36,7 @@ namespace NsCAPDAL
             return CAPDataHelper.GetDataSet("SELECT ApplicationNo, AcadamicBatch, JoinedYear, RollNo, YearId, CourseId AS CId, AdmissionStatus, StudentId, StudentName"
                 + " FROM Students WHERE (@course = 0 OR CourseId = @course) AND (@branch = 0 OR BranchId = @branch) AND (@year = -1 OR YearId = @year)"
                 + " AND (NOT @scholarship OR ScholarshipType = @type) AND (@roll = '' OR RollNo = @roll);"
-                + "SELECT CourseId, CourseName FROM Courses ORDER BY CourseId;" + CourseYearsSql
-                + "SELECT CourseId, BranchId, BranchName FROM Branches ORDER BY BranchId;"
-                + "SELECT CourseId, SemesterId, SemesterName FROM Semesters ORDER BY SemesterId",
+                + CoursesSql + CourseYearsSql + BranchesSql + SemestersSql,
                 "@course", courseId, "@branch", branchId, "@year", yearId, "@scholarship", isScholarship, "@roll", rollNo, "@type", scholarshipType.ToString());
         }
 
