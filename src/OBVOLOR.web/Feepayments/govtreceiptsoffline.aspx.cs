@@ -44,7 +44,7 @@ public partial class Feepayments_govtreceiptsoffline : System.Web.UI.Page
             string ProceedingDate = string.Empty;
             string ProceedingNum = string.Empty;
             
-            fileName = HttpContext.Current.Server.MapPath("..//TempPhotos//" + fileName);
+            fileName = HttpContext.Current.Server.MapPath("..//TempPhotos//" + Path.GetFileName(fileName));
             if (System.IO.File.Exists(fileName))
             {
                 string Appnum = string.Empty;
@@ -165,7 +165,7 @@ public partial class Feepayments_govtreceiptsoffline : System.Web.UI.Page
                                                             TotalReceiptsAmt = TotalReceiptsAmt + Amount;
                                                         }
                                                     }
-                                                    int FeeTuition = Convert.ToInt32(dr[7]);
+                                                    int FeeTuition = dr[7] != DBNull.Value ? Convert.ToInt32(dr[7]) : 0;
 
                                                     if (FeeTuition > 0 && YearId > 0)
                                                     {
@@ -290,7 +290,7 @@ public partial class Feepayments_govtreceiptsoffline : System.Web.UI.Page
             StringBuilder FailedData = new StringBuilder();
             string ProceedingDate = string.Empty;
             string ProceedingNum = string.Empty;
-            fileName = HttpContext.Current.Server.MapPath("..//TempPhotos//" + fileName);
+            fileName = HttpContext.Current.Server.MapPath("..//TempPhotos//" + Path.GetFileName(fileName));
 
             if (System.IO.File.Exists(fileName))
             {
@@ -363,6 +363,10 @@ public partial class Feepayments_govtreceiptsoffline : System.Web.UI.Page
                                                 int diff = joinedyear - acadamicbatch;
                                                 if (diff >= 0)
                                                 {
+                                                    if (diff >= foundRows2.Length)
+                                                    {
+                                                        diff = foundRows2.Length - 1;
+                                                    }
                                                     DataRow dr2 = foundRows2[diff];
                                                     int YearId = Convert.ToInt16(dr2["yearid"]);
 
