@@ -1,4 +1,5 @@
 using System.IO;
+using System.Text.RegularExpressions;
 using System.Threading.Tasks;
 using Xunit;
 
@@ -58,6 +59,13 @@ public class DefaulterTests
         string[] sent = File.ReadAllLines(outbox);
         Assert.Single(sent);
         Assert.EndsWith("COM1 9600 baud, time-out 300 ms, to 9876543210: Dear parent please pay Tuition Fee of your child Asha Rao", sent[0]);
+        // A comma in a name keeps each name with its number, as the list hands them on.
+        Site.Sql("UPDATE Students SET StudentName = 'Rao, Asha' WHERE StudentId = 1");
+        var (list, _) = await List(1, 1, 0, "0");
+        var args = Regex.Match(list, @"_sendSMS\('([^']*)','([^']*)'\)").Groups;
+        (value, _) = await site.Call(Page, "SendSMS", "StudentNames", args[1].Value, "MobileNos", args[2].Value, "FeeName", "Tuition Fee");
+        Assert.EndsWith("to 9876543210: Dear parent please pay Tuition Fee of your child Rao  Asha", File.ReadAllLines(outbox)[1]);
+        Assert.EndsWith("<tr><td>Ravi Kumar</td><td>98765x</td></tr><tr><td>Ravi Kumar</td><td>98765x</td></tr></table>", value);
     }
 
     [Fact]

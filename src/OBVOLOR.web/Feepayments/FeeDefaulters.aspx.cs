@@ -85,7 +85,7 @@ public partial class Feepayments_FeeDefaulters : System.Web.UI.Page
                             _subTotal += amount;
                             if (drStudent["MobileNo"] != DBNull.Value)
                             {
-                                sbEmailIds.Append(drStudent["StudentName"].ToString() + ",");
+                                sbEmailIds.Append(drStudent["StudentName"].ToString().Replace(",", " ") + ",");
                                 sbMobileNos.Append(drStudent["MobileNo"].ToString() + ",");
                             }
                         }
