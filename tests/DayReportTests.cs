@@ -1,7 +1,7 @@
 using System.Threading.Tasks;
 using Xunit;
 
-// Job 7: Feepayments/dayreportbybatch.aspx, ShowReport.
+// Feepayments/dayreportbybatch.aspx, ShowReport.
 public class DayReportTests
 {
     readonly Site site = new Site();

@@ -3,7 +3,7 @@ using System.Text.RegularExpressions;
 using System.Threading.Tasks;
 using Xunit;
 
-// Jobs 3 to 6: Feepayments/FeeDefaulters.aspx with its ctlDefaulters lists.
+// Feepayments/FeeDefaulters.aspx with its ctlDefaulters lists.
 public class DefaulterTests
 {
     const string Page = "Feepayments_FeeDefaulters";

@@ -1,7 +1,7 @@
 using System.Threading.Tasks;
 using Xunit;
 
-// Jobs 1 and 2: Feepayments/govtreceiptsoffline.aspx, ImportGovtReceipts and ImportHostelReceipts.
+// Feepayments/govtreceiptsoffline.aspx, ImportGovtReceipts and ImportHostelReceipts.
 // A sheet: a header row, the proceeding (no, date) in the second row, then a row a student:
 // [1] year + application no, [6] special fee (hostel fee in the hostel sheet), [7] tuition fee.
 public class ImportTests
