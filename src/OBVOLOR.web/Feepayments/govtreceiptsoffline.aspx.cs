@@ -76,16 +76,12 @@ public partial class Feepayments_govtreceiptsoffline : System.Web.UI.Page
                                 dt.AcceptChanges();
 
                                 CAPAdminDAL admin = new CAPAdminDAL();
-                                ds = new DataSet();
                                 ds = admin.GetScholarshipStudents(0, 0, -1, true, "", 'F');
                                 if (ds != null)
                                 {
                                     bool canCntn = true;
                                     DataTable dt1 = ds.Tables[0];
-                                    DataTable dt2 = ds.Tables[1];
                                     DataTable dt3 = ds.Tables[2];
-                                    DataTable dt4 = ds.Tables[3];
-                                    DataTable dt5 = ds.Tables[4];
                                     DataTable FeeDetails = new DataTable();
                                     FeeDetails.Columns.Add("SerialNo", Type.GetType("System.Int32"));
                                     FeeDetails.Columns.Add("StudentId", Type.GetType("System.Int32"));
@@ -106,8 +102,7 @@ public partial class Feepayments_govtreceiptsoffline : System.Web.UI.Page
                                             int joinedyear  = Convert.ToInt16(StudCell.Substring(0, 4));
                                             StudCell = StudCell.Substring(4);
                                           
-                                            string aa = "ApplicationNo='" + StudCell + "'";
-                                            DataRow[] foundRows1 = dt1.Select(aa," acadamicbatch desc");
+                                            DataRow[] foundRows1 = dt1.Select("ApplicationNo='" + StudCell + "'"," acadamicbatch desc");
                                             if (foundRows1.Length > 0)
                                             {
                                                 int acadamicbatch = 0;
@@ -120,7 +115,6 @@ public partial class Feepayments_govtreceiptsoffline : System.Web.UI.Page
                                                     if (joinedyear >= JY)
                                                     {
                                                         Rollnum = R["rollno"].ToString();
-                                                        int YId = Convert.ToInt16(R["yearid"]);
                                                         acadamicbatch = Convert.ToInt16(R["acadamicbatch"]);
                                                         foundRows2 = dt3.Select("CourseId=" + R["CId"].ToString(), "YearId");
                                                         if (R["AdmissionStatus"] != DBNull.Value)
@@ -198,15 +192,12 @@ public partial class Feepayments_govtreceiptsoffline : System.Web.UI.Page
                                     {
                                        
 
-                                        string ggg = string.Empty;
-                                        
-                                        CAPAdminDAL cd = new CAPAdminDAL();
-                                        string err = cd.InsertGovtReceipts(0,ProceedingDate,
+                                        string err = admin.InsertGovtReceipts(0,ProceedingDate,
                                                                             TotalReceiptsAmt, 
                                                                             ProceedingNum, 
                                                                             FeeDetails, 
                                                                             string.Empty, 
-                                                                            ggg, 
+                                                                            string.Empty, 
                                                                             string.Empty, 
                                                                             'T',UserId);
 
@@ -321,7 +312,6 @@ public partial class Feepayments_govtreceiptsoffline : System.Web.UI.Page
                                 dt.AcceptChanges();
 
                                 CAPAdminDAL admin = new CAPAdminDAL();
-                                ds = new DataSet();
                                 ds = admin.GetHostelScholarshipStudents();
                                 if (ds != null)
                                 {
@@ -347,8 +337,7 @@ public partial class Feepayments_govtreceiptsoffline : System.Web.UI.Page
                                             dob = Math.Round(dob);
                                             int joinedyear = Convert.ToInt16(dob.ToString().Substring(0, 4));
                                             StudCell = dob.ToString().Substring(4);
-                                            string aa = "ApplicationNo='" + StudCell + "'";
-                                            DataRow[] foundRows1 = dt1.Select(aa, " acadamicbatch desc");
+                                            DataRow[] foundRows1 = dt1.Select("ApplicationNo='" + StudCell + "'", " acadamicbatch desc");
                                             if (foundRows1.Length > 0)
                                             {
                                                 string studentid = foundRows1[0]["studentid"].ToString();
@@ -406,15 +395,12 @@ public partial class Feepayments_govtreceiptsoffline : System.Web.UI.Page
                                     {
 
 
-                                        string ggg = string.Empty;
-                                        
-                                        CAPAdminDAL cd = new CAPAdminDAL();
-                                        string err = cd.InsertGovtReceipts(0,ProceedingDate,
+                                        string err = admin.InsertGovtReceipts(0,ProceedingDate,
                                                                             TotalReceiptsAmt,
                                                                             ProceedingNum,
                                                                             FeeDetails,
                                                                             string.Empty,
-                                                                            ggg,
+                                                                            string.Empty,
                                                                             string.Empty,
                                                                             'H', UserId);
 
