@@ -80,8 +80,8 @@ public partial class Feepayments_govtreceiptsoffline : System.Web.UI.Page
                                 if (ds != null)
                                 {
                                     bool canCntn = true;
-                                    DataTable dt1 = ds.Tables[0];
-                                    DataTable dt3 = ds.Tables[2];
+                                    DataTable dtStudents = ds.Tables[0];
+                                    DataTable dtCourseYears = ds.Tables[2];
                                     DataTable FeeDetails = new DataTable();
                                     FeeDetails.Columns.Add("SerialNo", Type.GetType("System.Int32"));
                                     FeeDetails.Columns.Add("StudentId", Type.GetType("System.Int32"));
@@ -102,7 +102,7 @@ public partial class Feepayments_govtreceiptsoffline : System.Web.UI.Page
                                             int joinedyear  = Convert.ToInt16(StudCell.Substring(0, 4));
                                             StudCell = StudCell.Substring(4);
                                           
-                                            DataRow[] foundRows1 = dt1.Select("ApplicationNo='" + StudCell + "'"," acadamicbatch desc");
+                                            DataRow[] foundRows1 = dtStudents.Select("ApplicationNo='" + StudCell + "'"," acadamicbatch desc");
                                             if (foundRows1.Length > 0)
                                             {
                                                 int acadamicbatch = 0;
@@ -116,7 +116,7 @@ public partial class Feepayments_govtreceiptsoffline : System.Web.UI.Page
                                                     {
                                                         Rollnum = R["rollno"].ToString();
                                                         acadamicbatch = Convert.ToInt16(R["acadamicbatch"]);
-                                                        foundRows2 = dt3.Select("CourseId=" + R["CId"].ToString(), "YearId");
+                                                        foundRows2 = dtCourseYears.Select("CourseId=" + R["CId"].ToString(), "YearId");
                                                         if (R["AdmissionStatus"] != DBNull.Value)
                                                         {
                                                             char AdmissionStatus = Convert.ToChar(R["AdmissionStatus"]);
@@ -316,8 +316,8 @@ public partial class Feepayments_govtreceiptsoffline : System.Web.UI.Page
                                 if (ds != null)
                                 {
                                     bool canCntn = true;
-                                    DataTable dt1 = ds.Tables[0];
-                                    DataTable dt2 = ds.Tables[1];
+                                    DataTable dtStudents = ds.Tables[0];
+                                    DataTable dtCourseYears = ds.Tables[1];
                                     DataTable FeeDetails = new DataTable();
                                     FeeDetails.Columns.Add("SerialNo", Type.GetType("System.Int32"));
                                     FeeDetails.Columns.Add("StudentId", Type.GetType("System.Int32"));
@@ -333,20 +333,20 @@ public partial class Feepayments_govtreceiptsoffline : System.Web.UI.Page
                                         string StudCell = dr[1].ToString().Trim();
                                         if (StudCell != string.Empty)
                                         {
-                                            double dob = Convert.ToDouble(StudCell);
-                                            dob = Math.Round(dob);
-                                            int joinedyear = Convert.ToInt16(dob.ToString().Substring(0, 4));
-                                            StudCell = dob.ToString().Substring(4);
-                                            DataRow[] foundRows1 = dt1.Select("ApplicationNo='" + StudCell + "'", " acadamicbatch desc");
+                                            double Appnum = Convert.ToDouble(StudCell);
+                                            Appnum = Math.Round(Appnum);
+                                            int joinedyear = Convert.ToInt16(Appnum.ToString().Substring(0, 4));
+                                            StudCell = Appnum.ToString().Substring(4);
+                                            DataRow[] foundRows1 = dtStudents.Select("ApplicationNo='" + StudCell + "'", " acadamicbatch desc");
                                             if (foundRows1.Length > 0)
                                             {
                                                 string studentid = foundRows1[0]["studentid"].ToString();
-                                                DataRow[] foundRows2 = dt2.Select("CourseId=" + foundRows1[0]["CId"].ToString(), "YearId");
+                                                DataRow[] foundRows2 = dtCourseYears.Select("CourseId=" + foundRows1[0]["CId"].ToString(), "YearId");
                                                 int acadamicbatch = Convert.ToInt16(foundRows1[0]["acadamicbatch"]);
                                                 if (joinedyear < acadamicbatch && foundRows1.Length > 1)
                                                 {
                                                     acadamicbatch = Convert.ToInt16(foundRows1[1]["acadamicbatch"]);
-                                                    foundRows2 = dt2.Select("CourseId=" + foundRows1[1]["CId"].ToString(), "YearId");
+                                                    foundRows2 = dtCourseYears.Select("CourseId=" + foundRows1[1]["CId"].ToString(), "YearId");
                                                     studentid = foundRows1[1]["studentid"].ToString();
                                                 }
                                                 int diff = joinedyear - acadamicbatch;
