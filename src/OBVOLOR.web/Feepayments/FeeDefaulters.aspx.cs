@@ -32,8 +32,7 @@ public partial class Feepayments_FeeDefaulters : System.Web.UI.Page
     public string GetFeeTypeByCourse(int courseid, int SemesterId)
     {
         StringBuilder sb = new StringBuilder();
-        DataTable dtFeeTypes = new DataTable();
-        dtFeeTypes = dal.GetFeeTypes(courseid, SemesterId);
+        DataTable dtFeeTypes = dal.GetFeeTypes(courseid, SemesterId);
         sb.Append("<select id='ddlFeeTypes' style='width:75%' onchange='RefreshDetails()'><option value='0'>--All--</option>");
         for (int rowIndex = 0; rowIndex < dtFeeTypes.Rows.Count; rowIndex++)
         {
@@ -49,8 +48,7 @@ public partial class Feepayments_FeeDefaulters : System.Web.UI.Page
         StringBuilder sb = new StringBuilder();
         StringBuilder sbEmailIds = new StringBuilder();
         StringBuilder sbMobileNos = new StringBuilder();
-        DataSet ds = new DataSet();
-        ds = dal.GetFeeDefaulters(courseid, branchid, semsterid, sectionid, Char.Parse(seatTyp), feetypeid);
+        DataSet ds = dal.GetFeeDefaulters(courseid, branchid, semsterid, sectionid, Char.Parse(seatTyp), feetypeid);
         if (ds != null && ds.Tables.Count == 2)
         {
             DataTable dtProfiles = ds.Tables[0];
@@ -75,8 +73,7 @@ public partial class Feepayments_FeeDefaulters : System.Web.UI.Page
                         _subTotal = 0;
                         foreach (DataRow drStudent in drStudents)
                         {
-                            double amount = 0;
-                            amount = Convert.ToDouble(drStudent["Amount"]);
+                            double amount = Convert.ToDouble(drStudent["Amount"]);
                             string rollno=drStudent["RollNo"].ToString();
                             sb.Append("<tr class='reportData2'><td align='left'>" + General.AppendProfileLink(rollno,true) + "</td>");
                             sb.Append("<td align='left'>" + HttpUtility.HtmlEncode(drStudent["StudentName"].ToString()) + "</td>");
