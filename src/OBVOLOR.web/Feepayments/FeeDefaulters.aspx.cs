@@ -46,14 +46,14 @@ public partial class Feepayments_FeeDefaulters : System.Web.UI.Page
     public string ShowFeeDefaultersList(int courseid, int branchid, int semsterid, int sectionid, string seatTyp, int feetypeid,string Course,string Branch,string Semester,string SeatType)
     {
         StringBuilder sb = new StringBuilder();
-        StringBuilder sbEmailIds = new StringBuilder();
+        StringBuilder sbStudentNames = new StringBuilder();
         StringBuilder sbMobileNos = new StringBuilder();
         DataSet ds = dal.GetFeeDefaulters(courseid, branchid, semsterid, sectionid, Char.Parse(seatTyp), feetypeid);
         if (ds != null && ds.Tables.Count == 2)
         {
-            DataTable dtProfiles = ds.Tables[0];
+            DataTable dtFeeTypes = ds.Tables[0];
             DataTable dtFees = ds.Tables[1];
-            if (dtProfiles.Rows.Count > 0 && dtFees.Rows.Count > 0)
+            if (dtFeeTypes.Rows.Count > 0 && dtFees.Rows.Count > 0)
             {
                 double _total = 0;
                 sb.Append("<div id='tblReport' style='background-color:white'>");
@@ -63,7 +63,7 @@ public partial class Feepayments_FeeDefaulters : System.Web.UI.Page
                 sb.Append("<table width='90%' cellspacing='0' cellpadding='2'>");
                 sb.Append("<tr  class='reportHeading1'><td style='width:15%' align='left'>Roll.No</td><td style='width:45%' align='left'>Student Name</td><td style='width:15%' align='right'>Amount</td><td align='center'>Category</td></tr>");
                 sb.Append("<tr><td colspan='4'><hr/></td></tr>");
-                foreach (DataRow drFeeTypes in dtProfiles.Rows)
+                foreach (DataRow drFeeTypes in dtFeeTypes.Rows)
                 {
                     int feetypes = Convert.ToInt16(drFeeTypes["FeeTypeId"]);
                     DataRow[] drStudents = dtFees.Select("FeeTypeId=" + feetypes);
@@ -82,7 +82,7 @@ public partial class Feepayments_FeeDefaulters : System.Web.UI.Page
                             _subTotal += amount;
                             if (drStudent["MobileNo"] != DBNull.Value)
                             {
-                                sbEmailIds.Append(drStudent["StudentName"].ToString().Replace(",", " ") + ",");
+                                sbStudentNames.Append(drStudent["StudentName"].ToString().Replace(",", " ") + ",");
                                 sbMobileNos.Append(drStudent["MobileNo"].ToString() + ",");
                             }
                         }
@@ -96,7 +96,7 @@ public partial class Feepayments_FeeDefaulters : System.Web.UI.Page
                 sb.Append("</table></td></tr>");
                 sb.Append("</table></div>");
                 sb.Append(General.AppendUtilityButtons(true, "RefreshDetails()"));
-                sb.Append("<div style='float:left'><input type='button' value='Send SMS' class='buttonStyle' onclick=\"_sendSMS('" + HttpUtility.HtmlEncode(HttpUtility.JavaScriptStringEncode(sbEmailIds.ToString())) + "','" + HttpUtility.HtmlEncode(HttpUtility.JavaScriptStringEncode(sbMobileNos.ToString())) + "')\"></div>");
+                sb.Append("<div style='float:left'><input type='button' value='Send SMS' class='buttonStyle' onclick=\"_sendSMS('" + HttpUtility.HtmlEncode(HttpUtility.JavaScriptStringEncode(sbStudentNames.ToString())) + "','" + HttpUtility.HtmlEncode(HttpUtility.JavaScriptStringEncode(sbMobileNos.ToString())) + "')\"></div>");
             }
             else
             {
